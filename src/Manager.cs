@@ -4,6 +4,8 @@ using UnityEngine;
 
 public class Manager : MonoBehaviour
 {
+	public string server = "http://203.0.113.10:6228";
+
 	void Awake()
 	{
 		DontDestroyOnLoad(this);
@@ -34,7 +36,7 @@ public class Manager : MonoBehaviour
 	{
 		Debug.Log("Call send registration....:" + registrationId);
 		// Spaces are stripped so values such as the device model form a valid URL.
-		var url = string.Format("http://203.0.113.10:6228?Handler=PushDeviceId&DeviceId={0}&DeviceName={1}&GameName=bean&Platform={2}&RegistrationId={3}&sign=1", SystemInfo.deviceUniqueIdentifier, SystemInfo.deviceModel, Application.platform, registrationId).Replace(" ", string.Empty);
+		var url = string.Format(server + "?Handler=PushDeviceId&DeviceId={0}&DeviceName={1}&GameName=bean&Platform={2}&RegistrationId={3}&sign=1", SystemInfo.deviceUniqueIdentifier, SystemInfo.deviceModel, Application.platform, registrationId).Replace(" ", string.Empty);
 		WWW www = new WWW(url);
 		yield return www;
 
