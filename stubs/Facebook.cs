@@ -123,16 +123,20 @@ namespace Facebook.Unity
 				return Scores(id => id == playerId, 1);
 			}
 			if (node == AppId && edge == "scores") {
-				var limit = Regex.Match(query, @"limit\((\d+)\)");
-				return Scores(id => true, limit.Success ? int.Parse(limit.Groups[1].Value) : int.MaxValue);
+				return Scores(id => true, Number(query, @"limit\((\d+)\)", int.MaxValue));
 			}
 			if (users.ContainsKey(node) && edge == "picture") {
-				var width = Regex.Match(query, @"width=(\d+)");
-				var height = Regex.Match(query, @"height=(\d+)");
-				var texture = new Texture2D(width.Success ? int.Parse(width.Groups[1].Value) : 200, height.Success ? int.Parse(height.Groups[1].Value) : 200, TextureFormat.RGB24, false);
+				var texture = new Texture2D(Number(query, @"width=(\d+)", 200), Number(query, @"height=(\d+)", 200), TextureFormat.RGB24, false);
 				return new Result(new { texture.width, texture.height }) { Texture = texture };
 			}
 			return Fail("Unknown path: " + query);
+		}
+
+		/// <summary>The number that the pattern finds in the query, else the default.</summary>
+		static int Number(string query, string pattern, int otherwise)
+		{
+			var match = Regex.Match(query, pattern);
+			return match.Success ? int.Parse(match.Groups[1].Value) : otherwise;
 		}
 
 		/// <summary>The posted scores of the chosen users, highest first.</summary>

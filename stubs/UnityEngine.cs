@@ -24,19 +24,20 @@ namespace UnityEngine
 		{
 			var map = new Dictionary<Object, Object>();
 			Copy(original as GameObject, map);
+			Func<object, object> remap = value => value is Object o && map.ContainsKey(o) ? map[o] : value;
 			foreach (var copy in map.Values) {
 				for (var type = copy.GetType(); type != null; type = type.BaseType) {
 					foreach (var field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
 						var value = field.GetValue(copy);
-						if (value is Object o && map.ContainsKey(o)) {
-							field.SetValue(copy, map[o]);
-						}
-						else if (value is IList list) {
+						if (value is IList list) {
 							var copied = (IList) Activator.CreateInstance(value.GetType());
-							foreach (var x in list) {
-								copied.Add(x is Object ox && map.ContainsKey(ox) ? map[ox] : x);
+							foreach (var item in list) {
+								copied.Add(remap(item));
 							}
 							field.SetValue(copy, copied);
+						}
+						else {
+							field.SetValue(copy, remap(value));
 						}
 					}
 				}
