@@ -14,10 +14,9 @@ public class HightScore : MonoBehaviour
 
 	void OnEnable ()
 	{
-		// Earlier rows are only deactivated, not destroyed, so each enable adds a fresh set of
-		// active rows.
-		for (var i = 0; i < grid.transform.childCount; i++) {
-			grid.transform.GetChild(i).gameObject.SetActive(false);
+		// Earlier rows are destroyed, so each enable shows only a fresh set of rows.
+		foreach (Transform trans in grid.transform) {
+			Destroy(trans.gameObject);
 		}
 
 		if (PlayerPrefs.HasKey("ListHightScore")) {
