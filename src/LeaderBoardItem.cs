@@ -77,6 +77,10 @@ public class LeaderBoardItem : MonoBehaviour
 					Debug.Log("LoadFriendImg: No Texture returned");
 					return;
 				}
+				// The row may have been destroyed while the request was pending.
+				if (avatar == null) {
+					return;
+				}
 				Debug.Log("Show avatar user:" + userId);
 				avatar.texture = result.Texture;
 
