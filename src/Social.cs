@@ -7,10 +7,6 @@ using UnityEngine.UI;
 
 public class Social : MonoBehaviour
 {
-	private static FacebookDelegate<IAppRequestResult> mOpenInviteCallback;
-
-	private static FacebookDelegate<IGraphResult> mShowLeaderBoardCallback;
-
 	private void Start()
 	{
 		if (!FB.IsInitialized)
@@ -30,9 +26,8 @@ public class Social : MonoBehaviour
 		}
 		else
 		{
-			List<string> list = new List<string>();
-			list.Add("publish_actions");
-			FB.LogInWithPublishPermissions(list, delegate(ILoginResult result)
+			var publishPermissions = new List<string>() { "publish_actions" };
+			FB.LogInWithPublishPermissions(publishPermissions, delegate(ILoginResult result)
 			{
 				if (result == null)
 				{
@@ -59,11 +54,10 @@ public class Social : MonoBehaviour
 
 	private void OpenInvite()
 	{
-		FacebookDelegate<IAppRequestResult> callback = delegate(IAppRequestResult request)
+		FB.AppRequest("Funny game", null, null, null, null, string.Empty, string.Empty, delegate(IAppRequestResult request)
 		{
 			Debug.Log("App request result:" + request.RawResult);
-		};
-		FB.AppRequest("Funny game", null, null, null, null, string.Empty, string.Empty, callback);
+		});
 	}
 
 	private void OnInitFacebook()
@@ -79,9 +73,8 @@ public class Social : MonoBehaviour
 		}
 		else if (FB.IsInitialized)
 		{
-			List<string> list = new List<string>();
-			list.Add("publish_actions");
-			FB.LogInWithPublishPermissions(list, OnLoginFBHandler);
+			var publishPermissions = new List<string>() { "publish_actions" };
+			FB.LogInWithPublishPermissions(publishPermissions, OnLoginFBHandler);
 		}
 		else
 		{
@@ -113,11 +106,10 @@ public class Social : MonoBehaviour
 
 	private void OpenLeaderBoad()
 	{
-		FacebookDelegate<IGraphResult> facebookDelegate = delegate(IGraphResult result)
+		FB.API("/app/scores?fields=score,user.limit(30)", HttpMethod.GET, delegate(IGraphResult result)
 		{
 			Debug.Log("Get score player :" + result.RawResult);
-		};
-		FB.API("/app/scores?fields=score,user.limit(30)", HttpMethod.GET, facebookDelegate, null);
+		});
 	}
 
 	public void ShareScreenShot()
@@ -139,7 +131,7 @@ public class Social : MonoBehaviour
 		tex.ReadPixels(new Rect(0f, 0f, width, height), 0, 0);
 		tex.Apply();
 		UM_ShareUtility.FacebookShare("game hay", tex);
-		UnityEngine.Object.Destroy(tex);
+		Destroy(tex);
 	}
 
 	private void ShowDialogPopup(string title, string message)
