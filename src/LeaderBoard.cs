@@ -183,7 +183,6 @@ public class LeaderBoard : MonoBehaviour
 
 	void HandleScoresData(List<object> scoresResponse)
 	{
-		var scoreList = new List<object>();
 		var playerScores = new List<PlayerScore>();
 
 		foreach (object score in scoresResponse) {
